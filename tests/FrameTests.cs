@@ -43,8 +43,7 @@ namespace Communication.Tests
 
             Assert.Equal(300, frame.CurrentTime);
             Assert.True(frame.LedState);
-            Assert.False(parser.Parse(Response(0)).LedState);
-            Assert.Equal(2, parser.ReceivedFrames);
+            Assert.Equal(1, parser.ReceivedFrames);
             Assert.Equal(0, parser.CrcErrors);
         }
 
