@@ -25,9 +25,9 @@ namespace Communication.Tests
             Assert.Equal(expected, new RequestFormatter().GetData(new RequestFrame(command, data)));
         }
 
-        private static byte[] Response(byte led)
+        private static byte[] Response()
         {
-            var data = new byte[] { (byte)'#', 0x00, 0x00, 0x01, 0x2C, (byte)'$', led, (byte)'$', 0, 0, (byte)'%' };
+            var data = new byte[] { (byte)'#', 0x00, 0x00, 0x01, 0x2C, (byte)'$', 1, (byte)'$', 0, 0, (byte)'%' };
             var crc = CRC16.Get(data);
             data[8] = (byte)(crc >> 8);
             data[9] = (byte)crc;
@@ -39,7 +39,7 @@ namespace Communication.Tests
         {
             var parser = new ResponseParser();
 
-            var frame = parser.Parse(Response(1));
+            var frame = parser.Parse(Response());
 
             Assert.Equal(300, frame.CurrentTime);
             Assert.True(frame.LedState);
@@ -51,9 +51,9 @@ namespace Communication.Tests
         public void ResponseParserRejectsBadMarkerAndBadCrc()
         {
             var parser = new ResponseParser();
-            var badMarker = Response(1);
+            var badMarker = Response();
             badMarker[7] = (byte)'%';
-            var badCrc = Response(1);
+            var badCrc = Response();
             badCrc[9] ^= 0xFF;
 
             Assert.Null(parser.Parse(badMarker));
