@@ -12,11 +12,10 @@ namespace Communication.Frames
         public static CommandCode GetCode(Enum enumValue)
         {
             var memInfo = enumValue.GetType().GetMember(enumValue.ToString());
-            var enumAttribute = memInfo.FirstOrDefault();
-            if (enumAttribute != null)
+            var member = memInfo.FirstOrDefault();
+            if (member != null)
             {
-                var attribute = (CommandCode)enumAttribute.GetCustomAttributes(typeof(CommandCode), false).FirstOrDefault();
-                return attribute;
+                return (CommandCode)member.GetCustomAttributes(typeof(CommandCode), false).FirstOrDefault();
             }
             return null;
         }
